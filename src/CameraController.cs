@@ -13,6 +13,7 @@ public class CameraController : MonoBehaviour
     private Vector3 distance, offset;
     void Start()
     {
+        player = GameManager.Instance.getPlayer();
         // The starting world position becomes the fixed world-space offset added to the player
         // each frame.
         distance = transform.position;

@@ -63,8 +63,8 @@ public class GameManager : MonoSingleton<GameManager> {
     private bool isPhoneLow;
 
     void Awake() {
-        GameData.Instance.Init();
         GameData.Instance.InitCsv(text_level);
+        GameData.Instance.Init();
 
         MonoSingleton<ResourceManager>.Instance.load();
         // The five colours must stay in step with the range used in changeOverallColor.

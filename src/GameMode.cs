@@ -1,0 +1,11 @@
+public enum GameMode {
+    ENDLESS,
+    REDBALL,
+    REVERSE,
+    FASTER,
+    SCORE,
+    RANDOM,
+    DODGE,
+    TRANSFORM,
+    SPEEDUP
+}

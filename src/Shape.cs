@@ -1,0 +1,6 @@
+public enum Shape {
+    RECTANGLE,
+    TRIANGLE,
+    CIRCLE,
+    STAR
+}
