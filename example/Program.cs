@@ -91,7 +91,7 @@ public static class Program
         ParameterInfo[] ps = method.GetParameters();
         object[] values = ps.Select((p, i) => i < args.Length ? Value(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object result = method.Invoke(target, values);
-        if (method.ReturnType != typeof(void)) Console.WriteLine(words[0] + " = " + result);
+        if (method.ReturnType != typeof(void)) Console.WriteLine(words[0] + " = " + (result is System.Collections.IEnumerable list && !(result is string) ? "[" + string.Join(", ", list.Cast<object>()) + "]" : result));
         return result;
     }
 
@@ -129,6 +129,15 @@ public static class Program
         lines.Add(string.Format("  {0} {1} · level {2} · coins {3} · colour {4} · road {5} ({6}) at {7:P0} · ball {8} lane {9:F2} speed {10:F0}",
             (int)manager.getGameMode() == 0 && !Platform.isVersionA() ? "LEVEL" : manager.getGameMode().ToString(), state, GameData.Instance.getLevelNum() + 1, GameData.Instance.getCoinNum(), manager.getColorNum(),
             manager.getRoadNum(), manager.getCurComputer().name, follower.followResult.percent, player.getShape(), follower.offset.x, player.FollowSpeed()));
+        CameraController camera = UnityEngine.Object.FindObjectOfType<CameraController>();
+        Channel channel = manager.getCurComputer().GetComponentInChildren<Channel>();
+        TrailSkin01 trailSkin = player.GetComponentInChildren<TrailSkin01>();
+        Mesh ribbon = UnityEngine.Object.FindObjectOfType<CustomTrailMesh>().GetComponent<MeshFilter>().mesh;
+        Vector3 ribbonAt = UnityEngine.Object.FindObjectOfType<CustomTrailMesh>().transform.position;
+        lines.Add(string.Format("  camera lane {0:F2}{1}{2} · channel effects {3} · ribbon z {4:F1} to {5:F1}{6}",
+            camera.transform.position.x, camera.speed_effect.isPlaying ? " · speed effect" : "", camera.die_effect.isPlaying ? " · death effect" : "",
+            channel.effect1.gameObject.activeSelf ? "on" : "off", ribbonAt.z + ribbon.vertices[0].z, ribbonAt.z + ribbon.vertices[ribbon.vertices.Length - 1].z,
+            trailSkin == null ? "" : " · trail " + trailSkin.GetComponentsInChildren<TrailRenderer>()[0].material.colors.GetValueOrDefault("_TintColor")));
         foreach (IGrouping<string, UIWidget> screen in UnityEngine.Object.FindObjectsOfType<UIWidget>(false).GroupBy(w => RootName(w.transform)))
         {
             List<string> parts = new List<string>();

@@ -23,7 +23,7 @@ public class CustomTrailMesh : MonoBehaviour
 
     private Mesh mesh;
 
-    private bool detached = true;
+    private bool detached = false;
 
     public Player player;
 

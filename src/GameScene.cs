@@ -39,6 +39,7 @@ public static class GameScene {
         manager.guideLine = node(null, "GuideLine").AddComponent<GuideLine>();
         manager.uiManager = buildUI();
         managerObject.SetActive(true);
+        manager.uiManager.gameStartRoot.Open();
 
         GameObject player = node(null, "Player", false);
         player.tag = "Player";
@@ -58,6 +59,8 @@ public static class GameScene {
         trailMesh.width = 0.3f;
         trailMesh.grounded = true;
         trail.transform.position = player.transform.position;
+        // The ribbon's points run along its forward, so it faces backwards to trail the ball.
+        trail.transform.eulerAngles = new Vector3(0f, 180f, 0f);
         trail.SetActive(true);
 
         GameObject camera = node(null, "Main Camera", false);
@@ -205,7 +208,6 @@ public static class GameScene {
         }
 
         ui.SetActive(true);
-        hud.gameObject.SetActive(true);
         return manager;
     }
 

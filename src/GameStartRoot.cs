@@ -16,6 +16,10 @@ public class GameStartRoot : BaseRoot {
     public UILabel roadLabel;
 
     void OnEnable() {
+        // Opened for a new run the HUD starts blank; after a revive it keeps the run's values.
+        if (MonoSingleton<GameManager>.Instance.getGameStart()) {
+            return;
+        }
         scoreLabel.text = "0";
         roadLabel.text = "ROAD 1";
         progressSprite.fillAmount = 0;
