@@ -210,6 +210,7 @@ namespace UnityEngine
         public Vector3 localScale { get { return ls; } set { ls = value; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
+        public bool IsChildOf(Transform other) { return ReferenceEquals(this, other) || (parentRaw != null && parentRaw.IsChildOf(other)); }
 
         public Transform parent
         {
