@@ -30,11 +30,11 @@ public class CameraController : MonoBehaviour
         {
             return;
         }
-        // Subtracting the sideways spline offset keeps the camera on the road centre.
+        // The sideways spline offset is kept to hold the death effect on the road centre.
         offset.x = player.GetComponent<Dreamteck.Splines.SplineFollower>().offset.x;
         transform.eulerAngles = player.transform.eulerAngles;
         transform.position = player.transform.position;
-        transform.Translate(distance - offset, Space.World);
+        transform.Translate(distance, Space.World);
         // The starting angles are added after copying the player's rotation, which keeps the
         // initial tilt.
         transform.Rotate(origin_angles, Space.World);

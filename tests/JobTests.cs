@@ -365,7 +365,8 @@ public class JobTests : SceneTest
         Program.Run("drag 20");
         Program.Wait(0.5f);
         Assert.Equal(Ball.transform.position.z - 12f, camera.transform.position.z, 1);
-        Assert.Equal(0f, camera.transform.position.x, 2);
+        Assert.Equal(1f, camera.transform.position.x, 2);
+        Assert.Equal(0f, camera.die_effect.transform.position.x, 2);
         Assert.False(Manager.getCurComputer().GetComponentInChildren<Channel>().effect1.gameObject.activeSelf);
         Ball.Invincible(true);
         ToRoadEnd();
