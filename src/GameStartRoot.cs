@@ -37,7 +37,6 @@ public class GameStartRoot : BaseRoot {
         addLabel.gameObject.SetActive(false);
         multipleLabel.gameObject.SetActive(false);
         newRecord.SetActive(false);
-        miss.SetActive(false);
     }
 
     void HideGuide() {
@@ -67,7 +66,6 @@ public class GameStartRoot : BaseRoot {
         addLabel.gameObject.SetActive(true);
         multipleLabel.text = "x" + additional;
         multipleLabel.gameObject.SetActive(additional > 1);
-        miss.SetActive(false);
         if (isNew) {
             newRecord.SetActive(true);
         }
