@@ -104,7 +104,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger = true;
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 

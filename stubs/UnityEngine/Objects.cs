@@ -89,7 +89,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
 
         /// <summary>The scene root above this object, or null for a prefab.</summary>
         internal GameObject root()
@@ -208,8 +207,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return lp; } set { lp = value; } }
         public Quaternion localRotation { get { return lr; } set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public bool IsChildOf(Transform other) { return ReferenceEquals(this, other) || (parentRaw != null && parentRaw.IsChildOf(other)); }
 
         public Transform parent

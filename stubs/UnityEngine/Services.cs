@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time;
+        public static float deltaTime, unscaledDeltaTime;
         public static float timeScale = 1f;
     }
 
