@@ -37,6 +37,7 @@ public class GameStartRoot : BaseRoot {
         addLabel.gameObject.SetActive(false);
         multipleLabel.gameObject.SetActive(false);
         newRecord.SetActive(false);
+        miss.SetActive(false);
     }
 
     void HideGuide() {

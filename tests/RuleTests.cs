@@ -82,6 +82,8 @@ public class RuleTests : SceneTest
         Manager.AddScore(true, false);
         AssertScore("18", "+2");
         Assert.True(missShown, "a special passed by shows MISS");
+        Program.Wait(1.1f);
+        Assert.False(Hud.miss.activeSelf || Hud.addLabel.gameObject.activeSelf, "the tips clear after a second");
     }
 
     [Theory]
