@@ -132,8 +132,9 @@ public static class Program
         CameraController camera = UnityEngine.Object.FindObjectOfType<CameraController>();
         Channel channel = manager.getCurComputer().GetComponentInChildren<Channel>();
         TrailSkin01 trailSkin = player.GetComponentInChildren<TrailSkin01>();
-        Mesh ribbon = UnityEngine.Object.FindObjectOfType<CustomTrailMesh>().GetComponent<MeshFilter>().mesh;
-        Vector3 ribbonAt = UnityEngine.Object.FindObjectOfType<CustomTrailMesh>().transform.position;
+        CustomTrailMesh trailMesh = UnityEngine.Object.FindObjectOfType<CustomTrailMesh>();
+        Mesh ribbon = trailMesh.GetComponent<MeshFilter>().mesh;
+        Vector3 ribbonAt = trailMesh.transform.position;
         lines.Add(string.Format("  camera lane {0:F2}{1}{2} · channel effects {3} · ribbon z {4:F1} to {5:F1}{6}",
             camera.transform.position.x, camera.speed_effect.isPlaying ? " · speed effect" : "", camera.die_effect.isPlaying ? " · death effect" : "",
             channel.effect1.gameObject.activeSelf ? "on" : "off", ribbonAt.z + ribbon.vertices[0].z, ribbonAt.z + ribbon.vertices[ribbon.vertices.Length - 1].z,
