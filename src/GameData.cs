@@ -337,12 +337,12 @@ public class GameData
             trail_video_num[i] = PlayerPrefs.GetInt("trail_video_num_" + i, 0);
         }
 
-        // Wheel 11 needs three games, e.g. play_num 2 gives 0.67 and "2/3". Once reached, every
-        // Init calls SetWheelUnlock again, rewriting the key and logging the analytics event anew.
+        // Wheel 11 needs three games, e.g. play_num 2 gives 0.67 and "2/3". Once reached, Init
+        // unlocks it only if it is not owned yet, as JudgeSkinUnlocked does.
         wheel_progress_value = (play_num / 3f);
         wheel_progress_string = play_num + "/3";
 
-        if (wheel_progress_value >= 1)
+        if (!wheel_unlocked[11] && wheel_progress_value >= 1)
         {
             SetWheelUnlock(11);
         }
@@ -416,6 +416,7 @@ public class GameData
             if (i - 1 < level_road_count.Length)
             {
                 level_road_count[i - 1] = int.Parse(sections[1]);
+                level_delta_speed[i - 1] = float.Parse(sections[2]);
             }
 
             if (i - 1 < level_road_list.Length)

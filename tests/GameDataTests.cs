@@ -9,7 +9,7 @@ public class GameDataTests : SceneTest
     static GameData Data { get { return GameData.Instance; } }
 
     /// <summary>A relaunch of the data alone: the CSV first (it reads level_num), then the rest.</summary>
-    static void Launch(string csv = "level,roads\n1,3,,road1,,,,,59")
+    static void Launch(string csv = "level,roads\n1,3,2,road1,,,,,59")
     {
         Data.InitCsv(new TextAsset(csv));
         Data.Init();
@@ -18,16 +18,18 @@ public class GameDataTests : SceneTest
     [Fact]
     public void LevelTableReadsRoadsUntilAnEmptyCellSpeedsUntilAShortCellAndDefaultsPastLevel19()
     {
-        Launch("level,roads,note,r1,r2,r3,r4,r5,s1,s2,s3\n1,3,,road1,road2,,road3,,59,61,63\r\n2,4,,road0,,,,,60,62,\r,70\r");
+        Launch("level,roads,delta,r1,r2,r3,r4,r5,s1,s2,s3\n1,3,2,road1,road2,,road3,,59,61,63\r\n2,4,3,road0,,,,,60,62,\r,70\r");
         Assert.Equal(3, Data.getLevelRoadCount());
         Assert.Equal(new List<string> { "road1", "road2" }, Data.getLevelRoadList());
         Assert.Equal(new List<float> { 59f, 61f, 63f }, Data.getLevelSpeedList());
+        Assert.Equal(2f, Data.getLevelSpeedDelta());
 
         Data.addLevelNum();
         Assert.Equal(1, PlayerPrefs.GetInt("level_num"));
         Assert.Equal(4, Data.getLevelRoadCount());
         Assert.Equal(new List<string> { "road0" }, Data.getLevelRoadList());
         Assert.Equal(new List<float> { 60f, 62f }, Data.getLevelSpeedList());
+        Assert.Equal(3f, Data.getLevelSpeedDelta());
 
         PlayerPrefs.SetInt("level_num", 19);
         Launch();
