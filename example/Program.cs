@@ -127,7 +127,7 @@ public static class Program
         string state = manager.getGamePause() ? "paused" : manager.getGameOver() ? "over" : manager.getGameStart() ? "running" : "waiting";
         List<string> lines = new List<string>();
         lines.Add(string.Format("  {0} {1} · level {2} · coins {3} · colour {4} · road {5} ({6}) at {7:P0} · ball {8} lane {9:F2} speed {10:F0}",
-            (int)manager.getGameMode() == 0 && !Platform.isVersionA() ? "LEVEL" : manager.getGameMode().ToString(), state, GameData.Instance.getLevelNum() + 1, GameData.Instance.getCoinNum(), manager.getColorNum(),
+            manager.getGameMode() == GameMode.ENDLESS && !Platform.isVersionA() ? "LEVEL" : manager.getGameMode().ToString(), state, GameData.Instance.getLevelNum() + 1, GameData.Instance.getCoinNum(), manager.getColorNum(),
             manager.getRoadNum(), manager.getCurComputer().name, follower.followResult.percent, player.getShape(), follower.offset.x, player.FollowSpeed()));
         CameraController camera = UnityEngine.Object.FindObjectOfType<CameraController>();
         Channel channel = manager.getCurComputer().GetComponentInChildren<Channel>();

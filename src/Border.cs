@@ -9,7 +9,7 @@ public class Border : MonoBehaviour {
             GameManager.Instance.Die();
             // Logged only in level mode below level index 19; the event name uses a one-based
             // level number.
-            if ((int)GameManager.Instance.getGameMode() == 0 && !Platform.isVersionA() && GameData.Instance.getLevelNum() < 19)
+            if (GameManager.Instance.getGameMode() == GameMode.ENDLESS && !Platform.isVersionA() && GameData.Instance.getLevelNum() < 19)
             {
                 Transform cur_road = transform.parent.parent.parent;
                 FlurryManager.Instance.Log(FlurryManager.LEVEL, "level_deathpoint_" + (GameData.Instance.getLevelNum() + 1) + "_" + GameManager.Instance.getRoadNum(), cur_road.name);

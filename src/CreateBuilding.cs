@@ -11,7 +11,7 @@ public class CreateBuilding : MonoBehaviour
     void Start()
     {
         // Twenty buildings: the first ten land on positive x, the rest are mirrored to negative x.
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < building_num; i++)
         {
             GameObject building = ObjectManager.Instance.singleBuildingPool.Get(null);
             building.SetActive(true);

@@ -89,7 +89,7 @@ public class GameManager : MonoSingleton<GameManager> {
         game_time = 0;
         show_speed_effect_time = Random.Range(3f, 8f);
         revive_times = 0;
-        if ((int)mode == 0 && !Platform.isVersionA()) {
+        if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
             Player_Speed = GameData.Instance.getLevelSpeedList()[0];
         } else {
             Player_Speed = velocitys[0];
@@ -102,7 +102,7 @@ public class GameManager : MonoSingleton<GameManager> {
 	void Update () {
         if (isGameStart && !isGameOver && !isChallengeComplete) {
             flurry_game_time += Time.deltaTime;
-            if ((int)mode == 0) {
+            if (mode == GameMode.ENDLESS) {
                 if (Platform.isVersionA()) {
                     uiManager.gameStartRoot.setProgress((float)player.getFollower().followResult.percent);
                 } else {
@@ -195,7 +195,7 @@ public class GameManager : MonoSingleton<GameManager> {
     /// </summary>
     private void initRoad(bool isFirstIn) {
         if (nextComputer == null) {
-                if ((int)mode == 0 && !Platform.isVersionA()) {
+                if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
                     nextComputer = MonoSingleton<RoadManager>.Instance.getNextLevelComputer();
                 } else {
                     nextComputer = MonoSingleton<RoadManager>.Instance.getNextComputer();
@@ -204,7 +204,7 @@ public class GameManager : MonoSingleton<GameManager> {
             nextComputer.gameObject.SetActive(true);
             if (mode == GameMode.SPEEDUP && MonoSingleton<RoadManager>.Instance.getRoadNum() == GameData.CHALLENGE8_ROAD_NUM[mode_level]) {
                 nextComputer.GetComponent<Road>().initObstacle(2, isFirstIn);
-            } else if ((int)mode == 0 && !Platform.isVersionA() && MonoSingleton<RoadManager>.Instance.getRoadNum() == GameData.Instance.getLevelRoadCount()) {
+            } else if (mode == GameMode.ENDLESS && !Platform.isVersionA() && MonoSingleton<RoadManager>.Instance.getRoadNum() == GameData.Instance.getLevelRoadCount()) {
                 nextComputer.GetComponent<Road>().initObstacle(4, isFirstIn);
             } else {
                 nextComputer.GetComponent<Road>().initObstacle(is_road_continuous ? 1 : 0, isFirstIn);
@@ -228,7 +228,7 @@ public class GameManager : MonoSingleton<GameManager> {
     /// This adds kind 3 for level roads beyond the level's count, which initRoad never assigns.
     /// </summary>
     private void initNextRoad() {
-        if ((int)mode == 0 && !Platform.isVersionA()) {
+        if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
             nextComputer = MonoSingleton<RoadManager>.Instance.getNextLevelComputer();
         } else {
             nextComputer = MonoSingleton<RoadManager>.Instance.getNextComputer();
@@ -238,9 +238,9 @@ public class GameManager : MonoSingleton<GameManager> {
             nextComputer.gameObject.SetActive(true);
             if (mode == GameMode.SPEEDUP && MonoSingleton<RoadManager>.Instance.getRoadNum() == GameData.CHALLENGE8_ROAD_NUM[mode_level]) {
                 nextComputer.GetComponent<Road>().initObstacle(2, false);
-            } else if ((int)mode == 0 && !Platform.isVersionA() && MonoSingleton<RoadManager>.Instance.getRoadNum() == GameData.Instance.getLevelRoadCount()) {
+            } else if (mode == GameMode.ENDLESS && !Platform.isVersionA() && MonoSingleton<RoadManager>.Instance.getRoadNum() == GameData.Instance.getLevelRoadCount()) {
                 nextComputer.GetComponent<Road>().initObstacle(4, false);
-            } else if ((int)mode == 0 && !Platform.isVersionA() && MonoSingleton<RoadManager>.Instance.getRoadNum() > GameData.Instance.getLevelRoadCount()) {
+            } else if (mode == GameMode.ENDLESS && !Platform.isVersionA() && MonoSingleton<RoadManager>.Instance.getRoadNum() > GameData.Instance.getLevelRoadCount()) {
                 nextComputer.GetComponent<Road>().initObstacle(3, false);
             } else {
                 nextComputer.GetComponent<Road>().initObstacle(is_road_continuous ? 1 : 0, false);
@@ -262,7 +262,7 @@ public class GameManager : MonoSingleton<GameManager> {
             // Continuous roads, and level roads past the level's road count, are butted end to
             // end.
             if (!is_road_continuous) {
-                if ((int)mode != 0 || Platform.isVersionA() || MonoSingleton<RoadManager>.Instance.getRoadNum() <= GameData.Instance.getLevelRoadCount()) {
+                if (mode != GameMode.ENDLESS || Platform.isVersionA() || MonoSingleton<RoadManager>.Instance.getRoadNum() <= GameData.Instance.getLevelRoadCount()) {
                     obj.transform.position += direction * 300;
                 }
             }
@@ -318,14 +318,14 @@ public class GameManager : MonoSingleton<GameManager> {
         isGameStart = true;
         player.startMove(Player_Speed);
         // The guide line shows only for the first three normal plays.
-        if ((int)mode == 0 && GameData.Instance.GetNormalPlayNum() < 3) {
+        if (mode == GameMode.ENDLESS && GameData.Instance.GetNormalPlayNum() < 3) {
             canDrawGuide = true;
             GameData.Instance.AddNormalPlayNum();
             uiManager.gameStartRoot.ShowGuide();
         }
         GameData.Instance.AddPlayNum();
         MonoSingleton<AudioManager>.Instance.PlayMusic(MonoSingleton<ResourceManager>.Instance.music_bgm);
-        if ((int)mode != 0) {
+        if (mode != GameMode.ENDLESS) {
             // The challenge index is ((mode - 1) * 8) + level + 1, so mode 2, level 3 gives 12.
             FlurryManager.Instance.Log(FlurryManager.CHALLENGE, "challenge_play", "challenge_play_" + ((((int)mode - 1) * 8) + mode_level + 1));
         } else if (!Platform.isVersionA()) {
@@ -425,10 +425,10 @@ public class GameManager : MonoSingleton<GameManager> {
 
         triggle_num++;
         total_score += score;
-        if ((int)mode == 0 || mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
-            // Only mode 0 can set a record. The sound and banner play once per run, and not at all
+        if (mode == GameMode.ENDLESS || mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
+            // Only ENDLESS can set a record. The sound and banner play once per run, and not at all
             // while the stored high score is still 0.
-            if (isNewRecord == false && (int)mode == 0 && total_score > GameData.Instance.getHighScore()) {
+            if (isNewRecord == false && mode == GameMode.ENDLESS && total_score > GameData.Instance.getHighScore()) {
                 isNewRecord = true;
             }
             if (isNewRecord && isShowNew == false && GameData.Instance.getHighScore() > 0) {
@@ -447,8 +447,8 @@ public class GameManager : MonoSingleton<GameManager> {
             }
         }
         if (mode == GameMode.REDBALL) {
-            // Only eats made as shape 0 count toward the REDBALL target.
-            if (player.getShape() == 0 && isEat) {
+            // Only eats made as a rectangle count toward the REDBALL target.
+            if (player.getShape() == Shape.RECTANGLE && isEat) {
                 int_value++;
                 if (int_value >= challenge_target) {
                     Complete();
@@ -477,7 +477,7 @@ public class GameManager : MonoSingleton<GameManager> {
     public void Miss() {
         additional_score = 1;
 
-        if ((int)mode == 0 || mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
+        if (mode == GameMode.ENDLESS || mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
             uiManager.gameStartRoot.Miss();
         }
     }
@@ -526,7 +526,7 @@ public class GameManager : MonoSingleton<GameManager> {
         // its last entry, but the outer bound is still velocitys.Length.
         if (!is_road_continuous) {
             if (road_num < velocitys.Length) {
-                if ((int)mode == 0 && !Platform.isVersionA()) {
+                if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
                     if (road_num < GameData.Instance.getLevelSpeedList().Count) {
                         Player_Speed = GameData.Instance.getLevelSpeedList()[road_num];
                     } else {
@@ -602,7 +602,7 @@ public class GameManager : MonoSingleton<GameManager> {
         isGameOver = true;
         player.Die();
 
-        if ((int)mode == 0) {
+        if (mode == GameMode.ENDLESS) {
             GameData.Instance.addCoin(road_num + 1);
 
             if (Platform.isVersionA()) {
@@ -616,7 +616,7 @@ public class GameManager : MonoSingleton<GameManager> {
         sequence.AppendInterval(1.0f);
         sequence.AppendCallback(() => {
 
-            if ((int)mode == 0) {
+            if (mode == GameMode.ENDLESS) {
                 if (Platform.isVersionA()) {
                     uiManager.gameOverRoot.UpdateHighScore(total_score, getHideScore(), getCurRoad(), isNewRecord, revive_times);
                 } else {
@@ -637,7 +637,7 @@ public class GameManager : MonoSingleton<GameManager> {
                 // left shows 75%.
                 uiManager.gameOverRoot.UpdateProgress((int)((challenge_target - time_value) / challenge_target * 100f), revive_times);
             }
-            if ((int)mode == 0 && !Platform.isVersionA()) {
+            if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
                 uiManager.LevelGameOver();
             } else {
                 uiManager.GameOver(false);
@@ -647,7 +647,7 @@ public class GameManager : MonoSingleton<GameManager> {
         MonoSingleton<AudioManager>.Instance.PlaySound(MonoSingleton<ResourceManager>.Instance.sound_death);
         MonoSingleton<AudioManager>.Instance.Vibrate(AudioManager.Vibrate_Level.Vibrate_Strong);
 
-        if ((int)mode == 0) {
+        if (mode == GameMode.ENDLESS) {
             if (road_num < 50) {
                 FlurryManager.Instance.Log(FlurryManager.ROAD, "road_play", "road_play_" + (road_num + 1));
             } else {
@@ -694,7 +694,7 @@ public class GameManager : MonoSingleton<GameManager> {
 
         MonoSingleton<AudioManager>.Instance.ResumeMusic();
 
-        if ((int)mode == 0) {
+        if (mode == GameMode.ENDLESS) {
             if (total_score < 5000) {
                 FlurryManager.Instance.Log(FlurryManager.SCORE, "score_endless_revive", "score_endless_revive" + (total_score / 50) * 50 + "-" + ((total_score / 50) + 1) * 50);
             } else {
@@ -712,7 +712,7 @@ public class GameManager : MonoSingleton<GameManager> {
 
     public void Restart() {
         // Continuous roads are used by every challenge mode except REDBALL and REVERSE.
-        if ((int)mode == 0 || mode == GameMode.REDBALL || mode == GameMode.REVERSE) {
+        if (mode == GameMode.ENDLESS || mode == GameMode.REDBALL || mode == GameMode.REVERSE) {
             is_road_continuous = false;
         } else {
             is_road_continuous = true;
@@ -725,7 +725,7 @@ public class GameManager : MonoSingleton<GameManager> {
         total_score = 0;
         additional_score = 1;
         road_num = 0;
-        if ((int)mode == 0 && !Platform.isVersionA()) {
+        if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
             Player_Speed = GameData.Instance.getLevelSpeedList()[0];
         } else {
             Player_Speed = velocitys[0];
@@ -792,12 +792,12 @@ public class GameManager : MonoSingleton<GameManager> {
     }
 
     /// <summary>
-    /// Challenge modes always restart. Mode 0 restarts only when switching into it, so re-selecting
+    /// Challenge modes always restart. ENDLESS restarts only when switching into it, so re-selecting
     /// it keeps the current run. Restart resets Player_Speed, so it must run before the per-mode
     /// values below overwrite it.
     /// </summary>
     public void SetGameMode(GameMode mode, int level = 0) {
-        if ((int)mode != 0 || this.mode != mode) {
+        if (mode != GameMode.ENDLESS || this.mode != mode) {
             this.mode = mode;
             mode_level = level;
             Restart();

@@ -29,7 +29,7 @@ public class GameStartRoot : BaseRoot {
     void Update() {
         // The goal shows only in challenges, and the second line only in the timed ones.
         GameMode mode = MonoSingleton<GameManager>.Instance.getGameMode();
-        challenge1Label.gameObject.SetActive((int)mode != 0);
+        challenge1Label.gameObject.SetActive(mode != GameMode.ENDLESS);
         challenge2Label.gameObject.SetActive(mode == GameMode.SCORE || mode == GameMode.SPEEDUP);
     }
 

@@ -64,7 +64,7 @@ public class Player : MonoBehaviour {
 
     private void EndReached() {
         GameManager manager = GameManager.Instance;
-        if ((int)manager.getGameMode() == 0 && !Platform.isVersionA() && manager.getRoadNum() == GameData.Instance.getLevelRoadCount()) {
+        if (manager.getGameMode() == GameMode.ENDLESS && !Platform.isVersionA() && manager.getRoadNum() == GameData.Instance.getLevelRoadCount()) {
             manager.ArriveEnd();
         } else if (manager.isThroughVersion) {
             manager.LeaveSwitchRoad();
