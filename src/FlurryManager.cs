@@ -14,14 +14,14 @@ public class FlurryManager
     public static string FIRST = "First";
     public static string LEVEL = "Level";
 
-    public void Log(string string0, string string1)
+    public void Log(string category, string value)
     {
         // The category is repeated as the second argument: Log(ROAD, x) sends "Road", "Road", x.
-        Log(string0, string0, string1);
+        Log(category, category, value);
     }
 
-    public void Log(string string0, string string1, string string2)
+    public void Log(string category, string key, string value)
     {
-        Platform.FlurryLogEventMap(string0, string1, string2);
+        Platform.FlurryLogEventMap(category, key, value);
     }
 }

@@ -47,7 +47,7 @@ public class GameData
         string.Empty,string.Empty,string.Empty};
     /// <summary>
     /// 滚轮解锁顺序
-    /// WHEEL_UNLCOKED_ORDER[0] = 本轮皮肤解锁顺序
+    /// WHEEL_UNLOCKED_ORDER[0] = 本轮皮肤解锁顺序
     /// WHEEL_ORDER[n] = 角标顺序
     /// </summary>
     public static int[] WHEEL_ORDER = { 0, 11, 1, 3, 2, 6, 4, 5, 9, 7, 10, 12, 13,8 };
@@ -60,7 +60,7 @@ public class GameData
     /// <summary>
     /// 滚轮显示顺序
     /// </summary>
-    public static int[] WHEEL_UNLCOKED_ORDER = { 0, 1, 3, 6, 2, 4, 5, 0, 9, 7, 10,8 };
+    public static int[] WHEEL_UNLOCKED_ORDER = { 0, 1, 3, 6, 2, 4, 5, 0, 9, 7, 10,8 };
     /// <summary>
     /// 拖尾显示顺序
     /// </summary>
@@ -218,17 +218,17 @@ public class GameData
         CHALLENGE8_ROAD_LIST[4] = new int[] { 0, 3, 1, 2 };
 
         int wheel_num_index = PlayerPrefs.GetInt("wheel_num", 0);
-        int net_wheel_number = PlayerPrefs.GetInt("wheel_num_new", -1);
+        int new_wheel_number = PlayerPrefs.GetInt("wheel_num_new", -1);
         // "wheel_num_new" holds the real skin number and wins whenever it has been written.
-        // Otherwise the older "wheel_num" key is read as a position in WHEEL_UNLCOKED_ORDER, e.g.
+        // Otherwise the older "wheel_num" key is read as a position in WHEEL_UNLOCKED_ORDER, e.g.
         // a stored 3 gives skin 6. With neither key present this yields skin 0.
-        wheel_num = (net_wheel_number == -1 ? WHEEL_UNLCOKED_ORDER[wheel_num_index] : net_wheel_number);
+        wheel_num = (new_wheel_number == -1 ? WHEEL_UNLOCKED_ORDER[wheel_num_index] : new_wheel_number);
 
         int trail_num_index = PlayerPrefs.GetInt("trail_num", 0);
-        int net_trail_number = PlayerPrefs.GetInt("trail_num_new", -1);
+        int new_trail_number = PlayerPrefs.GetInt("trail_num_new", -1);
         // This uses the same two-key read as the wheel. "trail_num_new" is a real trail number,
         // while "trail_num" is a position in TRAIL_UNLOCKED_ORDER, e.g. a stored 8 gives trail 2.
-        trail_num = (net_trail_number==-1 ? TRAIL_UNLOCKED_ORDER[trail_num_index]:net_trail_number);
+        trail_num = (new_trail_number==-1 ? TRAIL_UNLOCKED_ORDER[trail_num_index]:new_trail_number);
 
         coin_num = PlayerPrefs.GetInt("coin_num", 0);
         play_num = PlayerPrefs.GetInt("play_num", 0);
@@ -249,19 +249,19 @@ public class GameData
         {
             // Array slots are real skin numbers. A value in "wheel_unlocked_new_i" always wins. -1
             // means it was never written, and only then is the older key read at the position of i
-            // in WHEEL_UNLCOKED_ORDER, e.g. skin 3 sits at position 2 and reads
+            // in WHEEL_UNLOCKED_ORDER, e.g. skin 3 sits at position 2 and reads
             // "wheel_unlocked_2".
-            int self_number = PlayerPrefs.GetInt("wheel_unlocked_new_" + i, -1);
+            int new_value = PlayerPrefs.GetInt("wheel_unlocked_new_" + i, -1);
 
-            if (self_number == -1)
+            if (new_value == -1)
             {
                 // getIndexFromValue returns the first match, so skin 0, listed twice, maps to
                 // position 0. Skins absent from that table (11, 12, 13) read false unless their
                 // new key exists.
-                int clientType = getIndexFromValue(WHEEL_UNLCOKED_ORDER, i);
-                if (clientType != -1)
+                int old_index = getIndexFromValue(WHEEL_UNLOCKED_ORDER, i);
+                if (old_index != -1)
                 {
-                    wheel_unlocked[i] = (PlayerPrefs.GetInt("wheel_unlocked_" + clientType, 0) == 0 ? false : true);
+                    wheel_unlocked[i] = (PlayerPrefs.GetInt("wheel_unlocked_" + old_index, 0) == 0 ? false : true);
                 }
                 else {
                     wheel_unlocked[i] = false;
@@ -269,7 +269,7 @@ public class GameData
             }
             else
             {
-                wheel_unlocked[i] = (self_number == 0 ? false : true);
+                wheel_unlocked[i] = (new_value == 0 ? false : true);
             }
         }
 
@@ -279,16 +279,16 @@ public class GameData
         PlayerPrefs.SetInt("trail_unlocked_new_0", 1);
         for (int i = 0; i < trail_unlocked.Length; i++)
         {
-            int self_number = PlayerPrefs.GetInt("trail_unlocked_new_" + i, -1);
+            int new_value = PlayerPrefs.GetInt("trail_unlocked_new_" + i, -1);
 
-            if (self_number == -1)
+            if (new_value == -1)
             {
                 // Trails 11, 12 and 13 are absent from TRAIL_UNLOCKED_ORDER, so they read false
                 // unless their new key exists.
-                int clientType = getIndexFromValue(TRAIL_UNLOCKED_ORDER, i);
-                if (clientType != -1)
+                int old_index = getIndexFromValue(TRAIL_UNLOCKED_ORDER, i);
+                if (old_index != -1)
                 {
-                    trail_unlocked[i] = (PlayerPrefs.GetInt("trail_unlocked_" + clientType, 0) == 0 ? false : true);
+                    trail_unlocked[i] = (PlayerPrefs.GetInt("trail_unlocked_" + old_index, 0) == 0 ? false : true);
                 }
                 else
                 {
@@ -297,7 +297,7 @@ public class GameData
             }
             else
             {
-                trail_unlocked[i] = (self_number == 0 ? false : true);
+                trail_unlocked[i] = (new_value == 0 ? false : true);
             }
         }
 
@@ -311,14 +311,14 @@ public class GameData
         PlayerPrefs.SetInt("trail_showed_new_0", 1);
         for (int i = 0; i < trail_showed.Length; i++)
         {
-            int self_number = PlayerPrefs.GetInt("trail_showed_new_" + i, -1);
+            int new_value = PlayerPrefs.GetInt("trail_showed_new_" + i, -1);
 
-            if (self_number == -1)
+            if (new_value == -1)
             {
-                int clientType = getIndexFromValue(TRAIL_UNLOCKED_ORDER, i);
-                if (clientType != -1)
+                int old_index = getIndexFromValue(TRAIL_UNLOCKED_ORDER, i);
+                if (old_index != -1)
                 {
-                    trail_showed[i] = (PlayerPrefs.GetInt("trail_showed_" + clientType, 0) == 0 ? false : true);
+                    trail_showed[i] = (PlayerPrefs.GetInt("trail_showed_" + old_index, 0) == 0 ? false : true);
                 }
                 else
                 {
@@ -327,7 +327,7 @@ public class GameData
             }
             else
             {
-                trail_showed[i] = (self_number == 0 ? false : true);
+                trail_showed[i] = (new_value == 0 ? false : true);
             }
         }
 

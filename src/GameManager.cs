@@ -18,7 +18,7 @@ public class GameManager : MonoSingleton<GameManager> {
     private Player player;
     private float game_time;
     private float show_speed_effect_time;
-    private int triggle_num;
+    private int trigger_num;
     private int total_score;
     /// <summary>
     /// A pass always scores this base value. additional_score is the multiplier added on top when
@@ -45,11 +45,11 @@ public class GameManager : MonoSingleton<GameManager> {
     /// <summary>
     /// This holds the counter for whichever challenge is active: red balls, transforms or roads.
     /// </summary>
-    private int int_value;
+    private int challenge_count;
     /// <summary>
     /// This holds the seconds left in timed challenges.
     /// </summary>
-    private float time_value;
+    private float time_left;
     private int limited_velocity;
     private int accelerated;
     private List<Shape> random_shapeList = new List<Shape>();
@@ -110,8 +110,8 @@ public class GameManager : MonoSingleton<GameManager> {
                     // until road_num advances. The fraction is roads done over the level's road
                     // count: road 2, halfway, of 5 roads gives 0.5.
                     if (player.getFollower().followResult.percent < 0.99) {
-                        float num = (float)(road_num + player.getFollower().followResult.percent) / (float)GameData.Instance.getLevelRoadCount();
-                        uiManager.gameStartRoot.setProgress(num);
+                        float fraction = (float)(road_num + player.getFollower().followResult.percent) / (float)GameData.Instance.getLevelRoadCount();
+                        uiManager.gameStartRoot.setProgress(fraction);
                     }
                 }
                 if (canDrawGuide) {
@@ -127,29 +127,29 @@ public class GameManager : MonoSingleton<GameManager> {
                     follower.followSpeed = Player_Speed + (float)(follower.followResult.percent) * accelerated;
                 }
 
-                time_value -= Time.deltaTime;
+                time_left -= Time.deltaTime;
                 // In FASTER and DODGE, the timer reaching zero is a win. In SCORE and SPEEDUP it
                 // is a death, as handled below.
-                if (time_value <= 0f) {
+                if (time_left <= 0f) {
                     Complete();
                 } else {
                     // The timer shows as mm:ss. The cast binds before the division, so 75.4
                     // seconds shows "01:15".
-                    uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60), true);
+                    uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60), true);
                 }
             } else if (mode == GameMode.SCORE || mode == GameMode.SPEEDUP) {
-                time_value -= Time.deltaTime;
-                if (time_value <= 0f) {
+                time_left -= Time.deltaTime;
+                if (time_left <= 0f) {
                     Die();
                 } else {
-                    uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60));
+                    uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60));
                 }
             } else if (mode == GameMode.DODGE) {
-                time_value -= Time.deltaTime;
-                if (time_value <= 0f) {
+                time_left -= Time.deltaTime;
+                if (time_left <= 0f) {
                     Complete();
                 } else {
-                    uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60), true);
+                    uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60), true);
                 }
             }
         }
@@ -374,7 +374,7 @@ public class GameManager : MonoSingleton<GameManager> {
         // Coins equal the 1-based number of the road reached.
         GameData.Instance.addCoin(road_num + 1);
         uiManager.levelGameOverRoot.SetCoinNum(road_num + 1);
-        uiManager.levelGameOverRoot.Complete(total_score, getHideScore(), isNewRecord);
+        uiManager.levelGameOverRoot.Complete(total_score, getHighScore(), isNewRecord);
         uiManager.LevelGameOver();
 
         if (!Platform.isVersionA()) {
@@ -423,7 +423,7 @@ public class GameManager : MonoSingleton<GameManager> {
             MonoSingleton<AudioManager>.Instance.Vibrate(AudioManager.Vibrate_Level.Vibrate_Light);
         }
 
-        triggle_num++;
+        trigger_num++;
         total_score += score;
         if (mode == GameMode.ENDLESS || mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
             // Only ENDLESS can set a record. The sound and banner play once per run, and not at all
@@ -449,11 +449,11 @@ public class GameManager : MonoSingleton<GameManager> {
         if (mode == GameMode.REDBALL) {
             // Only eats made as a rectangle count toward the REDBALL target.
             if (player.getShape() == Shape.RECTANGLE && isEat) {
-                int_value++;
-                if (int_value >= challenge_target) {
+                challenge_count++;
+                if (challenge_count >= challenge_target) {
                     Complete();
                 } else {
-                    uiManager.gameStartRoot.UpdateChallenge1(int_value + "/" + challenge_target, false);
+                    uiManager.gameStartRoot.UpdateChallenge1(challenge_count + "/" + challenge_target, false);
                 }
             }
         } else if (mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
@@ -466,11 +466,11 @@ public class GameManager : MonoSingleton<GameManager> {
     }
     public void AddTransform() {
         if (mode == GameMode.TRANSFORM) {
-            int_value++;
-            if (int_value >= challenge_target) {
+            challenge_count++;
+            if (challenge_count >= challenge_target) {
                 Complete();
             } else {
-                uiManager.gameStartRoot.UpdateChallenge1(int_value + "/" + challenge_target, false);
+                uiManager.gameStartRoot.UpdateChallenge1(challenge_count + "/" + challenge_target, false);
             }
         }
     }
@@ -548,11 +548,11 @@ public class GameManager : MonoSingleton<GameManager> {
                 Player_Speed += accelerated;
             }
         } else if (mode == GameMode.SPEEDUP) {
-            int_value++;
-            if (int_value >= challenge_target) {
+            challenge_count++;
+            if (challenge_count >= challenge_target) {
                 Complete();
             } else {
-                uiManager.gameStartRoot.UpdateChallenge1(int_value + "/" + challenge_target, false);
+                uiManager.gameStartRoot.UpdateChallenge1(challenge_count + "/" + challenge_target, false);
             }
         }
         player.MoveToNext(Player_Speed);
@@ -618,24 +618,24 @@ public class GameManager : MonoSingleton<GameManager> {
 
             if (mode == GameMode.ENDLESS) {
                 if (Platform.isVersionA()) {
-                    uiManager.gameOverRoot.UpdateHighScore(total_score, getHideScore(), getCurRoad(), isNewRecord, revive_times);
+                    uiManager.gameOverRoot.UpdateHighScore(total_score, getHighScore(), getCurRoad(), isNewRecord, revive_times);
                 } else {
                     // Displayed level progress is the raw fraction plus 0.05, capped by a sine
                     // curve. For example, 0.5 gives min(0.55, 0.707), which shows 55%. The cap
                     // keeps the result at or below 1 while the fraction is at or below 1.
-                    float num = (float)(road_num + player.getFollower().followResult.percent) / (float)GameData.Instance.getLevelRoadCount();
-                    float num2 = Mathf.Sin(num * Mathf.PI / 2);
-                    float progress = Mathf.Min(num + 0.05f, num2);
-                    uiManager.levelGameOverRoot.UpdateProgress(total_score, getHideScore(), isNewRecord, (int)(progress * 100f), revive_times);
+                    float fraction = (float)(road_num + player.getFollower().followResult.percent) / (float)GameData.Instance.getLevelRoadCount();
+                    float cap = Mathf.Sin(fraction * Mathf.PI / 2);
+                    float progress = Mathf.Min(fraction + 0.05f, cap);
+                    uiManager.levelGameOverRoot.UpdateProgress(total_score, getHighScore(), isNewRecord, (int)(progress * 100f), revive_times);
                 }
             } else if (mode == GameMode.REDBALL || mode == GameMode.TRANSFORM || mode == GameMode.SPEEDUP) {
-                uiManager.gameOverRoot.UpdateProgress((int)((float)int_value / (float)challenge_target * 100f), revive_times);
+                uiManager.gameOverRoot.UpdateProgress((int)((float)challenge_count / (float)challenge_target * 100f), revive_times);
             } else if (mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
                 uiManager.gameOverRoot.UpdateProgress((int)((float)total_score / (float)challenge_target * 100f), revive_times);
             } else if (mode == GameMode.FASTER || mode == GameMode.DODGE) {
                 // Time-based progress is the elapsed share. A 60-second target with 15 seconds
                 // left shows 75%.
-                uiManager.gameOverRoot.UpdateProgress((int)((challenge_target - time_value) / challenge_target * 100f), revive_times);
+                uiManager.gameOverRoot.UpdateProgress((int)((challenge_target - time_left) / challenge_target * 100f), revive_times);
             }
             if (mode == GameMode.ENDLESS && !Platform.isVersionA()) {
                 uiManager.LevelGameOver();
@@ -683,11 +683,11 @@ public class GameManager : MonoSingleton<GameManager> {
         if (mode == GameMode.SCORE) {
             // Revive refills the timer only for SCORE and SPEEDUP. FASTER and DODGE keep what was
             // left.
-            time_value = GameData.CHALLENGE4_LIMITED_TIME[mode_level];
-            uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60));
+            time_left = GameData.CHALLENGE4_LIMITED_TIME[mode_level];
+            uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60));
         } else if (mode == GameMode.SPEEDUP) {
-            time_value = GameData.CHALLENGE8_LIMITED_TIME[mode_level];
-            uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60));
+            time_left = GameData.CHALLENGE8_LIMITED_TIME[mode_level];
+            uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60));
         }
         revive_times++;
         GameData.Instance.AddReviveNum();
@@ -762,7 +762,7 @@ public class GameManager : MonoSingleton<GameManager> {
     /// This writes total_score through setHighScore before reading it back, so calling it is not
     /// read-only.
     /// </summary>
-    private int getHideScore() {
+    private int getHighScore() {
         GameData.Instance.setHighScore(total_score);
         return GameData.Instance.getHighScore();
     }
@@ -805,8 +805,8 @@ public class GameManager : MonoSingleton<GameManager> {
         switch (mode) {
             case GameMode.REDBALL:
                 challenge_target = GameData.CHALLENGE1_BALL_NUM[level];
-                int_value = 0;
-                uiManager.gameStartRoot.UpdateChallenge1(int_value + "/" + challenge_target, false);
+                challenge_count = 0;
+                uiManager.gameStartRoot.UpdateChallenge1(challenge_count + "/" + challenge_target, false);
                 break;
             case GameMode.REVERSE:
                 challenge_target = GameData.CHALLENGE2_REVERSE_SCORE[level];
@@ -814,18 +814,18 @@ public class GameManager : MonoSingleton<GameManager> {
                 break;
             case GameMode.FASTER:
                 challenge_target = GameData.CHALLENGE3_SURVIVE_TIME[level];
-                time_value = challenge_target;
+                time_left = challenge_target;
                 Player_Speed = GameData.CHALLENGE3_INITIAL_VELOCITY[level];
                 limited_velocity = GameData.CHALLENGE3_LIMITED_VELOCITY[level];
                 accelerated = GameData.CHALLENGE3_ACCELERATED[level];
-                uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60), false);
+                uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60), false);
                 break;
             case GameMode.SCORE:
                 challenge_target = GameData.CHALLENGE4_SCORE[level];
-                time_value = GameData.CHALLENGE4_LIMITED_TIME[level];
+                time_left = GameData.CHALLENGE4_LIMITED_TIME[level];
                 Player_Speed = GameData.CHALLENGE4_VELOCITY[level];
                 uiManager.gameStartRoot.UpdateChallenge1(total_score + "/" + challenge_target, false);
-                uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60));
+                uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60));
                 break;
             case GameMode.RANDOM:
                 challenge_target = GameData.CHALLENGE5_SCORE[level];
@@ -842,23 +842,23 @@ public class GameManager : MonoSingleton<GameManager> {
                 break;
             case GameMode.DODGE:
                 challenge_target = GameData.CHALLENGE6_SURVIVE_TIME[level];
-                time_value = challenge_target;
+                time_left = challenge_target;
                 Player_Speed = GameData.CHALLENGE6_VELOCITY[level];
-                uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60), false);
+                uiManager.gameStartRoot.UpdateChallenge1(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60), false);
                 break;
             case GameMode.TRANSFORM:
                 challenge_target = GameData.CHALLENGE7_TRANSFORM_NUM[level];
                 Player_Speed = GameData.CHALLENGE7_VELOCITY[level];
-                int_value = 0;
-                uiManager.gameStartRoot.UpdateChallenge1(int_value + "/" + challenge_target, false);
+                challenge_count = 0;
+                uiManager.gameStartRoot.UpdateChallenge1(challenge_count + "/" + challenge_target, false);
                 break;
             case GameMode.SPEEDUP:
                 challenge_target = GameData.CHALLENGE8_ROAD_NUM[level];
-                time_value = GameData.CHALLENGE8_LIMITED_TIME[level];
+                time_left = GameData.CHALLENGE8_LIMITED_TIME[level];
                 Player_Speed = GameData.CHALLENGE8_VELOCITY[level];
-                int_value = 0;
-                uiManager.gameStartRoot.UpdateChallenge1(int_value + "/" + challenge_target, false);
-                uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_value / 60) + ":" + string.Format("{0:D2}", (int)time_value % 60));
+                challenge_count = 0;
+                uiManager.gameStartRoot.UpdateChallenge1(challenge_count + "/" + challenge_target, false);
+                uiManager.gameStartRoot.UpdateChallenge2(string.Format("{0:D2}", (int)time_left / 60) + ":" + string.Format("{0:D2}", (int)time_left % 60));
                 break;
             default:
                 break;

@@ -66,7 +66,7 @@ public class GameDataTests : SceneTest
     [Fact]
     public void LaunchReadsOldKeysAsUnlockPositionsAndNewKeysAsRealNumbers()
     {
-        PlayerPrefs.SetInt("wheel_num", 3);           // WHEEL_UNLCOKED_ORDER[3] = wheel 6
+        PlayerPrefs.SetInt("wheel_num", 3);           // WHEEL_UNLOCKED_ORDER[3] = wheel 6
         PlayerPrefs.SetInt("trail_num", 8);           // TRAIL_UNLOCKED_ORDER[8] = trail 2
         PlayerPrefs.SetInt("wheel_unlocked_2", 1);    // position 2 = wheel 3
         PlayerPrefs.SetInt("trail_unlocked_8", 1);    // position 8 = trail 2
