@@ -50,8 +50,6 @@ public class CustomTrailMesh : MonoBehaviour
         System.Collections.Generic.List<Vector2> uv = new System.Collections.Generic.List<Vector2>();
         System.Collections.Generic.List<int> triangles = new System.Collections.Generic.List<int>();
 
-        int t = 0;
-
         for (int i = 0; i < positions.Length; i++)
         {
 
@@ -79,8 +77,6 @@ public class CustomTrailMesh : MonoBehaviour
                 triangles.Add(j + 1);
                 triangles.Add(j + 3);
 
-                t += 2;
-
                 j += 2;
             }
             else
@@ -95,7 +91,6 @@ public class CustomTrailMesh : MonoBehaviour
         {
             Vector3 v = vertices[i];
             uv.Add(new Vector2(0f, v.z));
-            v = vertices[i];
             uv.Add(new Vector2(1f, v.z));
         }
 

@@ -261,7 +261,7 @@ public class GameData
                 int old_index = getIndexFromValue(WHEEL_UNLOCKED_ORDER, i);
                 if (old_index != -1)
                 {
-                    wheel_unlocked[i] = (PlayerPrefs.GetInt("wheel_unlocked_" + old_index, 0) == 0 ? false : true);
+                    wheel_unlocked[i] = PlayerPrefs.GetInt("wheel_unlocked_" + old_index, 0) != 0;
                 }
                 else {
                     wheel_unlocked[i] = false;
@@ -269,7 +269,7 @@ public class GameData
             }
             else
             {
-                wheel_unlocked[i] = (new_value == 0 ? false : true);
+                wheel_unlocked[i] = new_value != 0;
             }
         }
 
@@ -288,7 +288,7 @@ public class GameData
                 int old_index = getIndexFromValue(TRAIL_UNLOCKED_ORDER, i);
                 if (old_index != -1)
                 {
-                    trail_unlocked[i] = (PlayerPrefs.GetInt("trail_unlocked_" + old_index, 0) == 0 ? false : true);
+                    trail_unlocked[i] = PlayerPrefs.GetInt("trail_unlocked_" + old_index, 0) != 0;
                 }
                 else
                 {
@@ -297,12 +297,12 @@ public class GameData
             }
             else
             {
-                trail_unlocked[i] = (new_value == 0 ? false : true);
+                trail_unlocked[i] = new_value != 0;
             }
         }
 
         // Only wheel 11 has a seen flag, since it is the only wheel JudgeSkinUnlocked unlocks.
-        wheel_showed = (PlayerPrefs.GetInt("wheel_showed_11", 0) == 0 ? false : true);
+        wheel_showed = PlayerPrefs.GetInt("wheel_showed_11", 0) != 0;
 
         trail_showed = new bool[14];
         // Trail 0 is marked as seen the same way, so it never counts as an unseen unlock in
@@ -318,7 +318,7 @@ public class GameData
                 int old_index = getIndexFromValue(TRAIL_UNLOCKED_ORDER, i);
                 if (old_index != -1)
                 {
-                    trail_showed[i] = (PlayerPrefs.GetInt("trail_showed_" + old_index, 0) == 0 ? false : true);
+                    trail_showed[i] = PlayerPrefs.GetInt("trail_showed_" + old_index, 0) != 0;
                 }
                 else
                 {
@@ -327,7 +327,7 @@ public class GameData
             }
             else
             {
-                trail_showed[i] = (new_value == 0 ? false : true);
+                trail_showed[i] = new_value != 0;
             }
         }
 
@@ -339,7 +339,7 @@ public class GameData
 
         // Wheel 11 needs three games, e.g. play_num 2 gives 0.67 and "2/3". Once reached, Init
         // unlocks it only if it is not owned yet, as JudgeSkinUnlocked does.
-        wheel_progress_value = (play_num / 3f);
+        wheel_progress_value = play_num / 3f;
         wheel_progress_string = play_num + "/3";
 
         if (!wheel_unlocked[11] && wheel_progress_value >= 1)
@@ -385,13 +385,13 @@ public class GameData
         trail_progress_string[13] = trail_video_num[2] + "/3";
 
         // Each switch defaults to on when it has never been saved.
-        musicSwitch = (PlayerPrefs.GetInt("music_switch", 1) == 0 ? false : true);
-        soundSwitch = (PlayerPrefs.GetInt("sound_switch", 1) == 0 ? false : true);
-        shakeSwitch = (PlayerPrefs.GetInt("shake_switch", 1) == 0 ? false : true);
+        musicSwitch = PlayerPrefs.GetInt("music_switch", 1) != 0;
+        soundSwitch = PlayerPrefs.GetInt("sound_switch", 1) != 0;
+        shakeSwitch = PlayerPrefs.GetInt("shake_switch", 1) != 0;
 
         redPointDay = PlayerPrefs.GetInt("red_point_day", 0);
 
-        isRate = (PlayerPrefs.GetInt("is_rate", 0) == 0 ? false : true);
+        isRate = PlayerPrefs.GetInt("is_rate", 0) != 0;
         // The first rating-prompt threshold defaults to 5 until addShowRateDay moves it.
         showRateDay = PlayerPrefs.GetInt("show_rate_day", 5);
     }

@@ -110,7 +110,7 @@ public class GameManager : MonoSingleton<GameManager> {
                     // until road_num advances. The fraction is roads done over the level's road
                     // count: road 2, halfway, of 5 roads gives 0.5.
                     if (player.getFollower().followResult.percent < 0.99) {
-                        float fraction = (float)(road_num + player.getFollower().followResult.percent) / (float)GameData.Instance.getLevelRoadCount();
+                        float fraction = (float)(road_num + player.getFollower().followResult.percent) / GameData.Instance.getLevelRoadCount();
                         uiManager.gameStartRoot.setProgress(fraction);
                     }
                 }
@@ -124,7 +124,7 @@ public class GameManager : MonoSingleton<GameManager> {
                     // Within a road, speed rises with progress along it. For example, base 20 and
                     // accelerated 10 give 25 halfway along. Only the base speed is compared with
                     // limited_velocity.
-                    follower.followSpeed = Player_Speed + (float)(follower.followResult.percent) * accelerated;
+                    follower.followSpeed = Player_Speed + (float)follower.followResult.percent * accelerated;
                 }
 
                 time_left -= Time.deltaTime;
@@ -623,15 +623,15 @@ public class GameManager : MonoSingleton<GameManager> {
                     // Displayed level progress is the raw fraction plus 0.05, capped by a sine
                     // curve. For example, 0.5 gives min(0.55, 0.707), which shows 55%. The cap
                     // keeps the result at or below 1 while the fraction is at or below 1.
-                    float fraction = (float)(road_num + player.getFollower().followResult.percent) / (float)GameData.Instance.getLevelRoadCount();
+                    float fraction = (float)(road_num + player.getFollower().followResult.percent) / GameData.Instance.getLevelRoadCount();
                     float cap = Mathf.Sin(fraction * Mathf.PI / 2);
                     float progress = Mathf.Min(fraction + 0.05f, cap);
                     uiManager.levelGameOverRoot.UpdateProgress(total_score, getHighScore(), isNewRecord, (int)(progress * 100f), revive_times);
                 }
             } else if (mode == GameMode.REDBALL || mode == GameMode.TRANSFORM || mode == GameMode.SPEEDUP) {
-                uiManager.gameOverRoot.UpdateProgress((int)((float)challenge_count / (float)challenge_target * 100f), revive_times);
+                uiManager.gameOverRoot.UpdateProgress((int)((float)challenge_count / challenge_target * 100f), revive_times);
             } else if (mode == GameMode.REVERSE || mode == GameMode.SCORE || mode == GameMode.RANDOM) {
-                uiManager.gameOverRoot.UpdateProgress((int)((float)total_score / (float)challenge_target * 100f), revive_times);
+                uiManager.gameOverRoot.UpdateProgress((int)((float)total_score / challenge_target * 100f), revive_times);
             } else if (mode == GameMode.FASTER || mode == GameMode.DODGE) {
                 // Time-based progress is the elapsed share. A 60-second target with 15 seconds
                 // left shows 75%.

@@ -7,10 +7,10 @@ public class TrailSkin01 : TrailSkin {
 	/// </summary>
 	public Color[] trailColor1 = new Color[4]
 	{
-		new Color(255/(float)255,0f,0f,1f),
-		new Color(0f,244/(float)255,255/(float)255,1f),
-		new Color(255/(float)255,206/(float)255,0,1f),
-		new Color(255/(float)255,0f,132/(float)255,1f)
+		new Color(1f,0f,0f,1f),
+		new Color(0f,244/255f,1f,1f),
+		new Color(1f,206/255f,0,1f),
+		new Color(1f,0f,132/255f,1f)
 	};
 
 	/// <summary>
@@ -18,18 +18,18 @@ public class TrailSkin01 : TrailSkin {
 	/// </summary>
 	public Color[] trailColor2 = new Color[4]
 	{
-		new Color(41/(float)255,23/(float)255,2/(float)255,213/(float)255),
-		new Color(60/(float)255,0f,92/(float)255,213/(float)255),
-		new Color(92/(float)255,36/(float)255,0f,213/(float)255),
-		new Color(35/(float)255,14/(float)255,81/(float)255,213/(float)255)
+		new Color(41/255f,23/255f,2/255f,213/255f),
+		new Color(60/255f,0f,92/255f,213/255f),
+		new Color(92/255f,36/255f,0f,213/255f),
+		new Color(35/255f,14/255f,81/255f,213/255f)
 	};
 
 	public Color[] particleColor1 = new Color[4]
 	{
-		new Color(255/(float)255,0f,0f,1f),
-		new Color(0f,171/(float)255,255/(float)255,1f),
-		new Color(255/(float)255,195/(float)255,0f,1f),
-		new Color(220/(float)255,0f,255/(float)255,1f)
+		new Color(1f,0f,0f,1f),
+		new Color(0f,171/255f,1f,1f),
+		new Color(1f,195/255f,0f,1f),
+		new Color(220/255f,0f,1f,1f)
 	};
 
 	private Material trailMaterial1,trailMaterial2;
