@@ -12,7 +12,7 @@ public class NewStoreView : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake(){
-		ball = Instantiate (ResourceManager.Instance.ball) as GameObject;
+		ball = Instantiate (ResourceManager.Instance.ball);
 		// Every transform, root included, moves to the Store layer.
 		for (int i = 0; i < ball.GetComponentsInChildren<Transform> ().Length; i++) {
 			ball.GetComponentsInChildren<Transform> () [i].gameObject.layer = LayerMask.NameToLayer ("Store");
@@ -28,7 +28,7 @@ public class NewStoreView : MonoBehaviour {
 		// asset.
 		mesh_trail_material = mesh_trail.GetComponent<MeshRenderer> ().material;
 		if (ResourceManager.Instance.trail != null) {
-			trail = Instantiate (ResourceManager.Instance.trail) as GameObject;
+			trail = Instantiate (ResourceManager.Instance.trail);
 			trail.GetComponent<ParticleSystem> ().Play ();
 			for (int i = 0; i < trail.GetComponentsInChildren<Transform> ().Length; i++) {
 				trail.GetComponentsInChildren<Transform> () [i].gameObject.layer = LayerMask.NameToLayer ("Store");

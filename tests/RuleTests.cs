@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on, played through the scene: scoring, challenge ends, roads, speeds and death.</summary>
+/// <summary>The rules that play rests on, played through the scene: scoring, challenge ends, roads, speeds and death.</summary>
 public class RuleTests : SceneTest
 {
     static Player Ball { get { return Manager.getPlayer(); } }

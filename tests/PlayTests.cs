@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, driven as the host drives the game: frames, taps, drags and button clicks.
+/// One test for each thing the game does, driven as the host drives it: frames, taps, drags and button clicks.
 /// </summary>
-public class JobTests : SceneTest
+public class PlayTests : SceneTest
 {
     static Player Ball { get { return Manager.getPlayer(); } }
     static SplineFollower Follower { get { return Ball.getFollower(); } }
